@@ -3,7 +3,6 @@ using System.Runtime.CompilerServices;
 
 using ASCOM;
 using ASCOM.Utilities;
-using ASCOM.Utilities.Interfaces;
 using ASCOM.DeviceInterface;
 
 namespace ASCOM.UniversalMeade
