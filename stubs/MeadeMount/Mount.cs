@@ -25,7 +25,7 @@ namespace MeadeMount
         // Hours and degrees; the longitude in the mount's sign, west positive; the guide rate in
         // arc-seconds per second.
         private double rightAscension, declination, targetRightAscension, targetDeclination;
-        private double latitude = 45, longitude = 75, guideRate = 15;
+        private double latitude = 45, longitude = 75, guideRate = 7.5;
         private DateTime slewEnd;
         private bool slewing;
 
