@@ -16,6 +16,8 @@ namespace MeadeMount
         public const int TcpPortBase = 21000;
 
         private const char Degree = (char)223;
+        private const string Hms = "{1:00}:{2:00}:{3:00}#";
+        private static readonly string Dms = "{0}{1:00}" + Degree + "{2:00}'{3:00}#";
         private static readonly Encoding Latin1 = Encoding.GetEncoding(28591);
 
         private readonly string product;
@@ -121,24 +123,23 @@ namespace MeadeMount
                 declination = targetDeclination;
             }
             string argument = command.Length > 2 ? command.Substring(2) : "";
-            double? value = Parse(argument);
             switch (command.Substring(0, Math.Min(2, command.Length)))
             {
                 case "GV": return product + "#";
-                case "GR": return Format(rightAscension, "{1:00}:{2:00}:{3:00}#", true);
+                case "GR": return Format(rightAscension, Hms, true);
                 case "GD":
-                case "Gm": return Format(declination, "{0}{1:00}" + Degree + "{2:00}'{3:00}#", true);
-                case "Gr": return Format(targetRightAscension, "{1:00}:{2:00}:{3:00}#", true);
-                case "Gd": return Format(targetDeclination, "{0}{1:00}" + Degree + "{2:00}'{3:00}#", true);
+                case "Gm": return Format(declination, Dms, true);
+                case "Gr": return Format(targetRightAscension, Hms, true);
+                case "Gd": return Format(targetDeclination, Dms, true);
                 case "Gt": return Format(latitude, "{0}{1:00}" + Degree + "{2:00}#", false);
                 case "Gg": return Format(longitude, "{0}{1:000}" + Degree + "{2:00}#", false);
-                case "GS": return Format(SiderealTime(), "{1:00}:{2:00}:{3:00}#", true);
-                case "GA": return Format(Altitude(rightAscension, declination), "{0}{1:00}" + Degree + "{2:00}'{3:00}#", true);
+                case "GS": return Format(SiderealTime(), Hms, true);
+                case "GA": return Format(Altitude(rightAscension, declination), Dms, true);
                 case "GZ": return Format(Azimuth(), "{1:000}" + Degree + "{2:00}'{3:00}#", true);
-                case "Sr": return Set(value, ref targetRightAscension);
-                case "Sd": return Set(value, ref targetDeclination);
-                case "St": return Set(value, ref latitude);
-                case "Sg": return Set(value, ref longitude);
+                case "Sr": return Set(Parse(argument), ref targetRightAscension);
+                case "Sd": return Set(Parse(argument), ref targetDeclination);
+                case "St": return Set(Parse(argument), ref latitude);
+                case "Sg": return Set(Parse(argument), ref longitude);
                 case "Sa":
                 case "Sz": return "1";
                 case "D": return slewing ? "|#" : "#";
