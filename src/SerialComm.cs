@@ -416,7 +416,7 @@ namespace ASCOM.UniversalMeade
             }
             // "#12:34#" becomes "12:34" and "12:34#" becomes "12:34". Text after the first
             // remaining "#" is dropped.
-            if ((result.IndexOf('#') > 0))
+            if ((result.IndexOf('#') >= 0))
             {
                 if (result[0] == '#')
                     result = result.Substring(1);       // the remains of a failed command.

@@ -1,7 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
 using System.Windows.Forms;
+using ASCOM.Utilities;
 using MeadeMount;
 
 namespace ASCOM.UniversalMeade.Tests
@@ -47,6 +52,30 @@ namespace ASCOM.UniversalMeade.Tests
             Release();
             foreach (Mount mount in mounts)
                 mount.Stop();
+        }
+
+        /// <summary>A bare line on COM com that plays a mount with odd answers: it reads all that the
+        /// driver sends, and after each byte in triggers writes the reply at the same index.</summary>
+        internal static TcpListener Answering(int com, string triggers, params string[] replies)
+        {
+            var listener = new TcpListener(IPAddress.Loopback, Serial.TcpPortBase + com);
+            listener.Start();
+            Task.Run(() =>
+            {
+                using (TcpClient mount = listener.AcceptTcpClient())
+                {
+                    NetworkStream line = mount.GetStream();
+                    int b;
+                    while ((b = line.ReadByte()) >= 0)
+                    {
+                        if (triggers.IndexOf((char)b) < 0)
+                            continue;
+                        byte[] reply = Encoding.GetEncoding(28591).GetBytes(replies[triggers.IndexOf((char)b)]);
+                        line.Write(reply, 0, reply.Length);
+                    }
+                }
+            });
+            return listener;
         }
 
         /// <summary>Runs call while a timer hands each form that it opens to onShown, and counts them.</summary>

@@ -1,8 +1,5 @@
 using System;
-using System.Net;
 using System.Net.Sockets;
-using System.Threading.Tasks;
-using ASCOM.Utilities;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -23,26 +20,17 @@ namespace ASCOM.UniversalMeade.Tests
         }
 
         [Fact]
-        public void NakAnswerIsReportedAsBusy()
+        public void OddAnswersFromTheMount()
         {
-            var listener = new TcpListener(IPAddress.Loopback, Serial.TcpPortBase + 59);
-            listener.Start();
-            Task.Run(() =>
-            {
-                using (TcpClient mount = listener.AcceptTcpClient())
-                {
-                    NetworkStream line = mount.GetStream();
-                    while (line.ReadByte() != 'Z') { }
-                    line.WriteByte(0x15);
-                    line.ReadByte();
-                }
-            });
+            // A NAK refuses the command; a reply after a leftover terminator loses both terminators.
+            TcpListener listener = MountedTelescope.Answering(59, "ZY", "\u0015", "#12:34#");
             SerialComm.port("59");
             SerialComm.connect(true);
             try
             {
                 var busy = Assert.Throws<Exception>(() => SerialComm.CommandByte("Z"));
                 Assert.Equal("Telescope is too busy to accept a command", busy.Message);
+                Assert.Equal("12:34", SerialComm.CommandString("Y"));
             }
             finally
             {
