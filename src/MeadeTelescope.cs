@@ -142,7 +142,7 @@ namespace ASCOM.UniversalMeade
                 if (reply.Length > 0)
                     return (mUtilities.DMSToDegrees(reply));
                 else
-                    return 13.0;
+                    throw new Exception("Altitude Read failed");
             }
 
             set
@@ -236,7 +236,7 @@ namespace ASCOM.UniversalMeade
                     if (reply.Length > 0)
                         return (mUtilities.DMSToDegrees(reply));
                     else
-                        return 12.0;
+                        throw new Exception("Azimuth Read failed");
                 }
                 catch
                 {
@@ -415,15 +415,14 @@ namespace ASCOM.UniversalMeade
             {
                 string reply = SerialComm.CommandString(":GD#");
 
-                // After three empty replies the placeholder "11" is parsed, so the caller gets 11
-                // degrees instead of an error.
+                // After three empty replies the read fails with an error.
                 int c = 2;  // Retry count
                 while ((reply.Length == 0) && (c-- > 0))
                 {
                     reply = SerialComm.CommandString(":GD#");
                 }
                 if (reply.Length == 0)
-                    reply = "11";                    // Dummy
+                    throw new Exception("Declination Read failed");
                 return (mUtilities.DMSToDegrees(reply));
             }
         }
@@ -538,8 +537,8 @@ namespace ASCOM.UniversalMeade
         {
             get
             {
-                // The reply is parsed as hours. After three empty replies the placeholder "10"
-                // yields 10 hours.
+                // The reply is parsed as hours. After three empty replies the read fails with an
+                // error.
                 string reply = SerialComm.CommandString(":GR#");	// rah:mm:ss
 
                 int c = 2;  // Retry count
@@ -548,7 +547,7 @@ namespace ASCOM.UniversalMeade
                     reply = SerialComm.CommandString(":GR#");
                 }
                 if (reply.Length == 0)
-                    reply = "10";                                   //dummy
+                    throw new Exception("Right Ascension Read failed");
                 return (mUtilities.HMSToHours(reply));
             }
         }

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net.Sockets;
 using System.Windows.Forms;
 using ASCOM.DeviceInterface;
 using Xunit;
@@ -112,6 +113,28 @@ namespace ASCOM.UniversalMeade.Tests
             Assert.Equal(0, telescope.Declination, 6);
             Assert.Equal(45, telescope.Altitude, 1);
             Assert.Equal(180, telescope.Azimuth, 0);
+        }
+
+        [Fact]
+        public void PositionReadFailsWhenTheMountGivesNoReply()
+        {
+            Connect("LX600");
+            telescope.Connected = false;
+            TcpListener silent = Answering(58, "");
+            SerialComm.port("58");
+            telescope.Connected = true;
+            SerialComm.SharedSerial.ReceiveTimeoutMs = 10;
+            try
+            {
+                Assert.Throws<Exception>(() => telescope.RightAscension);
+                Assert.Throws<Exception>(() => telescope.Declination);
+                Assert.Throws<Exception>(() => telescope.Altitude);
+                Assert.Throws<Exception>(() => telescope.Azimuth);
+            }
+            finally
+            {
+                silent.Stop();
+            }
         }
 
         [Fact]
