@@ -827,6 +827,12 @@ namespace ASCOM.UniversalMeade
                     mTelescope = new MeadeTelescope(">>>>>" + mMountTypeReport + "<<<<<"); // If telescope not recognized...
                 }
             }
+            else
+            {
+                // The port could not be opened: the generic handler stands in, as for an empty
+                // reply, until the mount is identified on another port from the setup dialog.
+                mTelescope = new MeadeTelescope(">>>>><<<<<");
+            }
             // The port is closed even after a successful probe. Clients connect later through
             // Connected.
             SerialComm.connect(false);

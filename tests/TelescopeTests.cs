@@ -75,6 +75,11 @@ namespace ASCOM.UniversalMeade.Tests
             Assert.Equal(1, WhileShown(() => driver.Connected = true, form => form.Close()));
             Assert.False(driver.Connected);
             Assert.Equal(0, WhileShown(() => driver.Connected = true, form => form.Close()));
+
+            // Nothing answers on the port at all: the driver is still created, and connecting fails.
+            Properties.Settings.Default.ComPort = "COM57";
+            telescope = new Telescope();
+            Assert.Equal(1, WhileShown(() => telescope.Connected = true, form => form.Close()));
         }
 
         [Fact]
