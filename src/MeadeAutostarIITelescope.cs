@@ -44,35 +44,39 @@ namespace ASCOM.UniversalMeade
                 throw new InvalidValueException("Pulse Guide Duration was less than 0");
             }
 
-            // The flag is set and cleared within this synchronous call, so other callers see true
-            // only while this method waits.
+            // The flag is set and cleared within this synchronous call, also when a command fails,
+            // so other callers see true only while this method waits.
             mIsPulseGuiding = true;
-
-            char directionLetter = convertDirectionToLetter(Direction);
-
-            // ':Mg' takes a four-digit duration, so only pulses under 10000 ms use it; e.g. 500 ms
-            // becomes ":Mgn0500".
-            if(Duration < 10000)
+            try
             {
-                string cmdStr = String.Format(CultureInfo.InvariantCulture,":Mg{0}{1}", directionLetter,Duration.ToString("0000"));
-                Console.WriteLine("Command is " + cmdStr);
-                SerialComm.CommandBlind(cmdStr);
-                mUtilities.WaitForMilliseconds(Duration);
-            }
-            else
-            {
-                // Longer pulses use a timed plain move instead.
-                SerialComm.CommandBlind(":RG");    // Guiding rate res does not matter
-                SerialComm.CommandBlind(String.Format(CultureInfo.InvariantCulture, ":M{0}", directionLetter));
-                mUtilities.WaitForMilliseconds(Duration);
-                // The stop command is sent twice, 250 ms apart, with the second as a repeat of the
-                // first.
-                SerialComm.CommandBlind(String.Format(CultureInfo.InvariantCulture, ":Q{0}", directionLetter));
-                mUtilities.WaitForMilliseconds(250);
-                SerialComm.CommandBlind(String.Format(CultureInfo.InvariantCulture, ":Q{0}", directionLetter));
-            }
+                char directionLetter = convertDirectionToLetter(Direction);
 
-            mIsPulseGuiding = false;
+                // ':Mg' takes a four-digit duration, so only pulses under 10000 ms use it; e.g. 500 ms
+                // becomes ":Mgn0500".
+                if(Duration < 10000)
+                {
+                    string cmdStr = String.Format(CultureInfo.InvariantCulture,":Mg{0}{1}", directionLetter,Duration.ToString("0000"));
+                    Console.WriteLine("Command is " + cmdStr);
+                    SerialComm.CommandBlind(cmdStr);
+                    mUtilities.WaitForMilliseconds(Duration);
+                }
+                else
+                {
+                    // Longer pulses use a timed plain move instead.
+                    SerialComm.CommandBlind(":RG");    // Guiding rate res does not matter
+                    SerialComm.CommandBlind(String.Format(CultureInfo.InvariantCulture, ":M{0}", directionLetter));
+                    mUtilities.WaitForMilliseconds(Duration);
+                    // The stop command is sent twice, 250 ms apart, with the second as a repeat of the
+                    // first.
+                    SerialComm.CommandBlind(String.Format(CultureInfo.InvariantCulture, ":Q{0}", directionLetter));
+                    mUtilities.WaitForMilliseconds(250);
+                    SerialComm.CommandBlind(String.Format(CultureInfo.InvariantCulture, ":Q{0}", directionLetter));
+                }
+            }
+            finally
+            {
+                mIsPulseGuiding = false;
+            }
         }
     }
 }

@@ -74,7 +74,6 @@ namespace ASCOM.UniversalMeade
             SerialComm.port(UniversalMeade.Properties.Settings.Default.ComPort);
 
             traceState = UniversalMeade.Properties.Settings.Default.TraceLevel;
-            traceState = true;
             SerialComm.tl.Enabled = traceState;
             SerialComm.tl.LogMessage("Telescope", "Starting initialisation");
             // Connects, identifies the mount, builds mTelescope and disconnects again. mTelescope

@@ -17,10 +17,9 @@ namespace ASCOM.UniversalMeade
     {
         readonly DriveRates[] trackingRates;
         /// <summary>
-        /// Position is static, so every TrackingRates instance shares one cursor and a second
-        /// enumeration resets the first.
+        /// Each TrackingRates instance keeps its own cursor.
         /// </summary>
-        private static int pos = -1;
+        private int pos = -1;
 
         internal TrackingRates()
         {
@@ -33,7 +32,7 @@ namespace ASCOM.UniversalMeade
         }
 
         /// <summary>
-        /// The object is its own enumerator; calling this again restarts the shared cursor at -1.
+        /// The object is its own enumerator; calling this again restarts its cursor at -1.
         /// </summary>
         public IEnumerator GetEnumerator()
         {

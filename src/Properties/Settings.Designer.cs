@@ -26,7 +26,7 @@ namespace ASCOM.UniversalMeade.Properties
         }
         
         [global::System.Configuration.UserScopedSettingAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("False")]
+        [global::System.Configuration.DefaultSettingValueAttribute("True")]
         public bool TraceLevel {
             get {
                 return ((bool)(this["TraceLevel"]));
