@@ -68,9 +68,10 @@ namespace ASCOM.UniversalMeade.Tests
                     int b;
                     while ((b = line.ReadByte()) >= 0)
                     {
-                        if (triggers.IndexOf((char)b) < 0)
+                        int answer = triggers.IndexOf((char)b);
+                        if (answer < 0)
                             continue;
-                        byte[] reply = Encoding.GetEncoding(28591).GetBytes(replies[triggers.IndexOf((char)b)]);
+                        byte[] reply = Encoding.GetEncoding(28591).GetBytes(replies[answer]);
                         line.Write(reply, 0, reply.Length);
                     }
                 }
