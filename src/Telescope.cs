@@ -36,8 +36,8 @@ namespace ASCOM.UniversalMeade
         /// Profile key and default value for the serial port. Setup itself reads the port from the
         /// application settings.
         /// </summary>
-        internal static string comPortProfileName1 = "ComPort"; // Constants used for Profile persistence
-        internal static string comPortDefault1 = "COM1";
+        internal static string comPortProfileName = "ComPort"; // Constants used for Profile persistence
+        internal static string comPortDefault = "COM1";
 
         /// <summary>
         /// Tracelogger
@@ -48,8 +48,8 @@ namespace ASCOM.UniversalMeade
         /// Profile key and default value for the trace flag. The constructor reads the flag from
         /// the application settings instead.
         /// </summary>
-        internal static string traceStateProfileName1 = "TraceLevel";
-        internal static string traceStateDefault1 = "false";
+        internal static string traceStateProfileName = "TraceLevel";
+        internal static string traceStateDefault = "false";
 
         /// <summary>
         /// Model-specific handler picked by setupInstance. Every ITelescope member forwards to it,
