@@ -138,7 +138,7 @@ namespace ASCOM.UniversalMeade
             m_SharedSerial.Connected = false;
         }
 
-        #region Interface members. (All private)
+        #region Interface members.
 
         public static bool IsConnected()
         {
@@ -173,7 +173,7 @@ namespace ASCOM.UniversalMeade
 
                         // mPort must hold a plain number here, such as "3" for COM3. Anything else
                         // throws, which is handled as a failed connect.
-                        m_SharedSerial.Port = (int)Convert.ToInt16(mPort);
+                        m_SharedSerial.Port = Convert.ToInt16(mPort);
                         // Default receive timeout is 500 ms. CommandByte raises it to 5 s for a
                         // single read only.
                         m_SharedSerial.ReceiveTimeoutMs = 500;
@@ -439,11 +439,11 @@ namespace ASCOM.UniversalMeade
             if (!mBusy)
                 return true;
 
-            DateTime P1 = DateTime.Now;
+            DateTime start = DateTime.Now;
             DateTime now = DateTime.Now;
             // Polls every 100 ms for up to mWaitForNotBusyTimeSeconds. Returns false if mBusy is
             // still set when time runs out.
-            while (mBusy && now.Subtract(P1).TotalSeconds < mWaitForNotBusyTimeSeconds)
+            while (mBusy && now.Subtract(start).TotalSeconds < mWaitForNotBusyTimeSeconds)
             {
                 mUtil.WaitForMilliseconds(100);
                 now = DateTime.Now;
