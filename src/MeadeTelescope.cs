@@ -228,8 +228,8 @@ namespace ASCOM.UniversalMeade
                     // reply.
                     string reply = SerialComm.CommandString(":GZ#");
 
-                    int c = 2;
-                    while ((reply.Length == 0) && (c-- > 0))
+                    int nTries = 2;
+                    while ((reply.Length == 0) && (nTries-- > 0))
                     {
                         reply = SerialComm.CommandString(":GZ#");
                     }
@@ -416,8 +416,8 @@ namespace ASCOM.UniversalMeade
                 string reply = SerialComm.CommandString(":GD#");
 
                 // After three empty replies the read fails with an error.
-                int c = 2;  // Retry count
-                while ((reply.Length == 0) && (c-- > 0))
+                int nTries = 2;  // Retry count
+                while ((reply.Length == 0) && (nTries-- > 0))
                 {
                     reply = SerialComm.CommandString(":GD#");
                 }
@@ -465,8 +465,8 @@ namespace ASCOM.UniversalMeade
         {
             get
             {
-                EquatorialCoordinateType DRates = EquatorialCoordinateType.equLocalTopocentric;
-                return DRates;
+                EquatorialCoordinateType equatorialSystem = EquatorialCoordinateType.equLocalTopocentric;
+                return equatorialSystem;
             }
         }
 
@@ -541,8 +541,8 @@ namespace ASCOM.UniversalMeade
                 // error.
                 string reply = SerialComm.CommandString(":GR#");	// rah:mm:ss
 
-                int c = 2;  // Retry count
-                while (((reply.Length == 0)) && (c-- > 0))
+                int nTries = 2;  // Retry count
+                while (((reply.Length == 0)) && (nTries-- > 0))
                 {
                     reply = SerialComm.CommandString(":GR#");
                 }
@@ -556,8 +556,8 @@ namespace ASCOM.UniversalMeade
         {
             get
             {
-                double RARates = 0;
-                return RARates;
+                double RARate = 0;
+                return RARate;
             }
 
             set
@@ -677,8 +677,7 @@ namespace ASCOM.UniversalMeade
                         break;
 
                 }
-                double o = mUtilities.DMSToDegrees(reply);
-                return (o);
+                return (mUtilities.DMSToDegrees(reply));
             }
 
             set
@@ -973,8 +972,8 @@ namespace ASCOM.UniversalMeade
         {
             get
             {
-                    // The empty loop only walks the enumerator, which leaves the shared static
-                    // cursor past the end.
+                    // The empty loop only walks the enumerator, which leaves its cursor past the
+                    // end.
                     ITrackingRates trackingRates = new TrackingRates();
 
                     foreach (DriveRates driveRate in trackingRates)
