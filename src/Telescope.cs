@@ -783,7 +783,7 @@ namespace ASCOM.UniversalMeade
             mTelescope.Unpark();
         }
 
-        #region TrackingRate Support code
+        #region Mount identification
 
         /// <summary>
         /// Opens the port, reads the product name with ":GVP#", and creates the handler whose name
@@ -797,33 +797,33 @@ namespace ASCOM.UniversalMeade
             {
                 // Reply is the text before "#", or "" if nothing arrived. An empty reply falls
                 // through to the generic handler.
-                string mMountTypeReport = SerialComm.CommandString(":GVP#");
+                string mountTypeReport = SerialComm.CommandString(":GVP#");
                 bool unsupportedMount = true;
 
                 // 9may16  If you work on another mount type or add correctiond to common here!!!
-                if (mMountTypeReport.IndexOf("LX8") == 0)
+                if (mountTypeReport.IndexOf("LX8") == 0)
                 {
                     mTelescope = new LX850();
                     unsupportedMount = false;
                 }
                 // The prefix checks are separate ifs, not else-ifs, so a later match replaces an
                 // earlier one.
-                if (mMountTypeReport.IndexOf("LX600") == 0)
+                if (mountTypeReport.IndexOf("LX600") == 0)
                 {
                     mTelescope = new LX600();
                     unsupportedMount = false;
                 }
-                if (mMountTypeReport.IndexOf("LX2001") == 0)
+                if (mountTypeReport.IndexOf("LX2001") == 0)
                 {
                     mTelescope = new LX200GPS();
                     unsupportedMount = false;
                 }
                 if (unsupportedMount)
                 {
-                    SerialComm.tl.LogMessage("Telescope Not Recognized", mMountTypeReport + "<<<<<<<<<<");
+                    SerialComm.tl.LogMessage("Telescope Not Recognized", mountTypeReport + "<<<<<<<<<<");
                     // The generic handler gets the raw reply wrapped in markers, so an
                     // unrecognized model stays visible in its name.
-                    mTelescope = new MeadeTelescope(">>>>>" + mMountTypeReport + "<<<<<"); // If telescope not recognized...
+                    mTelescope = new MeadeTelescope(">>>>>" + mountTypeReport + "<<<<<"); // If telescope not recognized...
                 }
             }
             else
